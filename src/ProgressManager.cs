@@ -17,6 +17,9 @@ public class ProgressManager : MonoBehaviour {
 	[SerializeField]
 	private SceneField[] endingScenes;
 
+	[SerializeField]
+	private SceneField menuScene;
+
 	private BranchManager branchManager;
 
 	private SceneLoader sceneLoader;
@@ -202,6 +205,14 @@ public class ProgressManager : MonoBehaviour {
 			gameProgreses[i] = GetProgressFromSavedFile(filename);
 		}
 		return gameProgreses;
+	}
+
+	/// <summary>
+	/// The game scene's menu button: the menu opens on the pause panel holding this game.
+	/// </summary>
+	public void OpenMenu() {
+		MenuManager.SetCurrentGameProgress(CurrentGameProgress);
+		sceneLoader.StartSceneTimeOut(menuScene.SceneName, 0);
 	}
 
 	public void RestartScene()
