@@ -2,15 +2,15 @@ using UnityEngine;
 
 public static class ExtensionMethods {
 
-    public static void ClearX(this Vector3 vector) {
+    public static void ClearX(ref this Vector3 vector) {
         vector.Set(0f, vector.y, vector.z);
     }
 
-    public static void ClearY(this Vector3 vector) {
+    public static void ClearY(ref this Vector3 vector) {
         vector.Set(vector.x, 0f, vector.z);
     }
 
-    public static void ClearZ(this Vector3 vector) {
+    public static void ClearZ(ref this Vector3 vector) {
         vector.Set(vector.x, vector.y, 0f);
     }
 
