@@ -71,6 +71,8 @@ public static class Scenes {
 		Host.Set(game, "cameraManager", rig.GetComponent<CameraManager>());
 		Host.Set(go.GetComponent<SceneLoader>(), "userReadableSceneName", readableName);
 		Host.Set(go.GetComponent<SceneLoader>(), "firstScene", SceneField("Story"));
+		Host.Set(go.GetComponent<SceneLoader>(), "startingFadeInColor", Color.black);
+		Host.Set(go.GetComponent<SceneLoader>(), "endingFadeOutColor", Color.black);
 		Host.Set(go.GetComponent<ProgressManager>(), "endingScenes", new[] { SceneField("Ending") });
 		Host.Set(go.GetComponent<ProgressManager>(), "menuScene", SceneField("Menu"));
 		Host.Set(go.GetComponent<Toaster>(), "toastPrefab", Host.Prefab(() => {
@@ -214,7 +216,7 @@ public static class Scenes {
 			Transform slots = panel(type == SavingSlot.Type.Save ? "savePanel" : "loadPanel", type + " game").transform;
 			for (int i = 0; i < 3; i++) {
 				int index = i;
-				SavingSlot slot = MakeButton(slots, "Slot " + i, () => {
+				SavingSlot slot = MakeButton(slots, type + " slot " + i, () => {
 					if (type == SavingSlot.Type.Save) menu.SaveGame(index); else menu.LoadGame(index);
 				}, typeof(SavingSlot)).GetComponent<SavingSlot>();
 				Host.Set(slot, "type", type);

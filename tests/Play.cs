@@ -68,8 +68,21 @@ public abstract class Play : IDisposable {
 		return UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.isActiveAndEnabled && b.GetComponentInChildren<Text>().text == label);
 	}
 
+	protected static string[] Labels() {
+		return UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.isActiveAndEnabled).Select(b => b.GetComponentInChildren<Text>().text).ToArray();
+	}
+
 	protected static void Click(string label) {
 		Button(label).onClick.Invoke();
+	}
+
+	/// <summary>The Ending scene with the platform chosen at start, and more objects.</summary>
+	protected static void OnPlatform(PlatformSwitcher.Platform platform, Action more = null) {
+		Custom(() => {
+			Scenes.Ending();
+			Host.Set(Get<PlatformSwitcher>("PlatformSwitcher"), "initPlatform", platform);
+			more?.Invoke();
+		});
 	}
 
 	protected static Actor ActorIn(Branch branch, string name) {
