@@ -168,10 +168,8 @@ namespace UnityEngine {
 	}
 
 	public class Sprite : Object {
-		public Texture2D texture;
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) {
-			return new Sprite { texture = texture };
+			return new Sprite { name = texture.name };
 		}
 	}
 
@@ -241,10 +239,7 @@ namespace UnityEngine {
 	public class MeshRenderer : Renderer {
 	}
 
-	public class Collider : Component {
-	}
-
-	public class BoxCollider : Collider {
+	public class BoxCollider : Component {
 		public Vector3 center, size = Vector3.one;
 
 		public Bounds bounds {

@@ -86,9 +86,6 @@ namespace UnityEngine {
 		[NonSerialized] private bool active = true;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") {
-		}
-
 		public GameObject(string name, params Type[] components) {
 			this.name = name;
 			Attach(components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform());

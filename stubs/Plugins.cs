@@ -48,8 +48,6 @@ public class SteamVR_TrackedObject : MonoBehaviour {
 }
 
 public struct ClickedEventArgs {
-	public uint controllerIndex, flags;
-	public float padX, padY;
 }
 
 public interface IGvrGazePointer {
