@@ -76,15 +76,12 @@ namespace UnityEngine {
 	public static class Screen {
 		public static bool fullScreen;
 		public static float dpi = 96f;
-		public static int width = 1920, height = 1080;
 
 		public static Resolution currentResolution {
 			get { return new Resolution { width = 1920, height = 1080 }; }
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen) {
-			Screen.width = width;
-			Screen.height = height;
 			fullScreen = fullscreen;
 		}
 	}
