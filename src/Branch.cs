@@ -298,6 +298,7 @@ public class Branch: MonoBehaviour {
 			branchThreadId = GenerateBranchThreadId();
 		}
 			
+		currentPageIndex = startingPageIndex;
 		UpdateProgressInBranchThread();
 		progressManager.AutoSave();
 
@@ -315,7 +316,6 @@ public class Branch: MonoBehaviour {
 		}
 
 		if (pages.Length > 0) {
-			currentPageIndex = startingPageIndex;
 			MoveCameraToOurPosition();
 			Debug.Log("--- <color=aqua>State " + gameObject.name + " started</color> . ---");
 			StartCurrentPage();

@@ -291,5 +291,10 @@ public class StoryTests : Play {
 		Assert.Same(pose, ActorIn(Get<Branch>("Resume"), "Keeper").GetComponent<Image>().sprite);
 		Assert.Same(wall, Field<RoomTextureLoader.Materials>(Game.Instance.RoomTextureLoader, "materials").top.mainTexture);
 		Assert.Equal(1, events);
+		Host.LoadScene("Menu");
+		Host.Frame();
+		Click("Continue");
+		Host.Run(2f);
+		Assert.Equal(new[] { "<color=#FF9933>Keeper: </color> Second." }, Lines("Messages"));
 	}
 }
