@@ -222,6 +222,7 @@ public class ProgressManager : MonoBehaviour {
 
 	public void RestartGame()
 	{
+		atributeManager.Atributes = new System.Collections.Generic.Dictionary<string, int>();
 		sceneLoader.StartFirstScene(0f);
 	}
 

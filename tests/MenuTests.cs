@@ -32,11 +32,13 @@ public class MenuTests : Play {
 		Get<Button>("Load slot 1").onClick.Invoke();
 		Host.Run(1.5f);
 		Assert.Equal(new[] { PageTwo }, Lines("Messages"));
+		Game.Instance.AtributeManager.Insert("sawShore", 1);
 		Click("Menu");
 		Host.Run(1.5f);
 		Click("Restart");
 		Host.Run(1.5f);
 		Assert.EndsWith("Welcome to the old lighthouse.", Lines("Messages")[0]);
+		Assert.False(Game.Instance.AtributeManager.HasAtributeValue("sawShore", 1));
 	}
 
 	[Fact]
@@ -64,7 +66,7 @@ public class MenuTests : Play {
 		Assert.Equal(new[] { "New game", "Credits", "Exit" }, Labels());
 		Assert.Equal(new[] { "Move the mouse to look around." }, Lines("HelpInfo"));
 		Click("Credits");
-		Assert.True(Host.Find("Credits").activeSelf);
+		Assert.True(Field<GameObject>(Get<MenuManager>("Menu"), "creditsPanel").activeSelf);
 		Assert.False(Host.Find("Main menu").activeSelf);
 		Click("Back");
 		Assert.True(Host.Find("Main menu").activeSelf);
