@@ -218,9 +218,10 @@ public class Branch: MonoBehaviour {
 			return;
 		}
 
-		// Only an interaction-waiting page starts on look; switching away from another active
-		// branch succeeds only if that branch is idle or finished.
-		if (InteractionOccurred() && branchState == BranchState.WaitsForInteraction) {
+		// An interaction-waiting page starts on look, a normal page held by an attribute as soon as
+		// it is free; switching away from another active branch succeeds only if that branch is
+		// idle or finished.
+		if ((InteractionOccurred() || pages[currentPageIndex].starting == PageStarting.Normal) && branchState == BranchState.WaitsForInteraction) {
 			if (branchManager.ActiveBranch != this) {
 				if (branchManager.SwitchBranch(this, lockOtherBranches)) {
 					StartCurrentPage();
@@ -442,11 +443,11 @@ public class Branch: MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// An interaction page first only marks itself waiting; Update calls this again after the look,
-	/// and then the page runs.
+	/// An interaction page, or a page blocked by an attribute, first only marks itself waiting;
+	/// Update calls this again after the look or once the attribute is set, and then the page runs.
 	/// </summary>
 	void StartCurrentPage() {
-		if ((int)this.pages[currentPageIndex].starting == (int)PageStarting.Interaction && branchState != BranchState.WaitsForInteraction) {
+		if (((int)this.pages[currentPageIndex].starting == (int)PageStarting.Interaction || IsCurrentPageBlockedByAtribute()) && branchState != BranchState.WaitsForInteraction) {
 			branchState = BranchState.WaitsForInteraction;
 		}
 		else {

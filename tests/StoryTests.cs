@@ -119,14 +119,15 @@ public class StoryTests : Play {
 	[Fact]
 	public void APageWaitsForEveryBlockAttribute() {
 		Branch wait = null;
-		Story((m, cast) => Host.Set(m, "startingBranches", new[] { wait = Scenes.MakeBranch(m, "Wait", Ending.Nothing, cast,
-			Page(0, "Ready.", Branch.PageStarting.Interaction, Atribute(global::Atribute.Task.Block, "a"), Atribute(global::Atribute.Task.Block, "b"))) }));
+		Story((m, cast) => Host.Set(m, "startingBranches", new[] { Host.Set(wait = Scenes.MakeBranch(m, "Wait", Ending.Nothing, cast, Page(0, "Go."),
+			Page(0, "Ready.", Branch.PageStarting.Normal, Atribute(global::Atribute.Task.Block, "a"), Atribute(global::Atribute.Task.Block, "b"))), "targetActorIndex", 1) }));
 		Game.Instance.AtributeManager.Insert("a", 1);
-		Host.Run(1f);
+		Host.Run(3f);
 		Assert.Equal(Branch.BranchState.WaitsForInteraction, wait.GetState);
+		Assert.Equal(new[] { "Go." }, Lines("MyMessages"));
 		Game.Instance.AtributeManager.Insert("b", 1);
 		Host.Frame();
-		Assert.Equal(new[] { "Ready." }, Lines("MyMessages"));
+		Assert.Equal(new[] { "Ready.", "Go." }, Lines("MyMessages"));
 	}
 
 	[Fact]
