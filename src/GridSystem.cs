@@ -39,14 +39,14 @@ public class GridSystem : MonoBehaviour {
 
     /// <summary>
     /// position is in block units and may be fractional. With a 10-unit grid and 3 blocks, (1,0,2)
-    /// offsets by (3.33, 0, 6.67).
+    /// places at (3.33, 0, 6.67) from the parent's origin, wherever the object was before.
     /// </summary>
     public void PlaceAtPosition(Transform transform, Vector3 position) {
         if (IsPositionValid(position) || allowOutsideBlocks) {
             Vector3 blockSize = GetBlockSize();
-            float x = transform.position.x + position.x * blockSize.x;
-            float y = transform.position.y + position.y * blockSize.y;
-            float z = transform.position.z + position.z * blockSize.z;
+            float x = position.x * blockSize.x;
+            float y = position.y * blockSize.y;
+            float z = position.z * blockSize.z;
             transform.localPosition = new Vector3(x, y, z);
         }
     }

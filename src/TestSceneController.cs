@@ -62,8 +62,8 @@ public class TestSceneController : MonoBehaviour {
                 gridLabel.transform.parent = gridLabelsHolder.transform;
 
 
-                // Resets the transform after parenting so the holder's transform leaves no offset
-                // before PlaceAtPosition sets the spot.
+                // Resets the transform after parenting; PlaceAtPosition then sets the spot in the
+                // holder's space.
                 gridLabel.transform.position = Vector3.zero;
                 gridLabel.transform.localScale = Vector3.one;
                 gridLabel.transform.localRotation = Quaternion.identity;

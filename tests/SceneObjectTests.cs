@@ -106,7 +106,8 @@ public class SceneObjectTests : Play {
 			Host.Set(controller, "gridLabelPrefab", Host.Prefab(() => new GameObject("GridLabel", typeof(RectTransform), typeof(Text))));
 		});
 		GridSystem grid = Game.Instance.GridSystem;
-		Transform a = Scenes.Make("A", null).transform, b = Scenes.Make("B", null).transform;
+		Transform a = Scenes.Make("A", Scenes.Make("Moved", null).transform).transform, b = Scenes.Make("B", null).transform;
+		a.parent.position = new Vector3(0f, 5f, 0f);
 		grid.PlaceAtPosition(a, new Vector3(1f, 0f, 2f));
 		grid.PlaceAtPosition(b, new Vector3(3f, 0f, 0f));
 		Assert.Equal(new Vector3(10f / 3f, 10f / 3f, 10f / 3f), grid.GetBlockSize());
@@ -116,7 +117,7 @@ public class SceneObjectTests : Play {
 		Transform inGrid = Host.Find("InGrid").transform;
 		Assert.Equal(new Vector3(5f / 3f, 7f, 5f / 3f), inGrid.localPosition);
 		inGrid.GetComponent<PositionInGrid>().PlaceAtIndex(0);
-		Assert.Equal(new Vector3(-10f / 3f + 5f / 3f, 7f, 10f / 3f + 5f / 3f), inGrid.localPosition);
+		Assert.Equal(new Vector3(-10f / 3f, 7f, 10f / 3f), inGrid.localPosition);
 		Get<PositionGrid>("Spot").PlaceAt("topleft");
 		Assert.Equal(new Vector3(-2f, 0f, 2f), Host.Find("Spot").transform.localPosition);
 		string[] labels = Lines("Labels");
