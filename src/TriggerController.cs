@@ -22,7 +22,9 @@ public class TriggerController : MonoBehaviour {
 
     private void TriggerClick() {
         Debug.Log("Controller trigger pressed down");
-        // Clicks whatever the eye raycaster currently has under gaze.
-        vrEyeRaycaster.CurrentInteractible.Click();
+        // Clicks whatever the eye raycaster currently has under gaze, if anything.
+        if (vrEyeRaycaster.CurrentInteractible != null) {
+            vrEyeRaycaster.CurrentInteractible.Click();
+        }
     }
 }

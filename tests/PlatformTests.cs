@@ -135,6 +135,10 @@ public class PlatformTests : Play {
 		Assert.True(ball);
 		Host.Run(0.2f);
 		Assert.False(ball);
+		Host.Set(Get<VREyeRaycaster>("Eye"), "m_CurrentInteractible", null);
+		Host.SetController(1, pressDown: true);
+		Host.Frame();
+		Assert.Equal(1, clicks);
 	}
 
 	[Fact]
