@@ -10,6 +10,8 @@ public class Fading : MonoBehaviour {
 	public void FadeIn(){
 		// Activated first because coroutines cannot start on an inactive GameObject.
 		this.gameObject.SetActive (true);
+		// Ends a fade-out still pending, so its delayed disable cannot hide the faded-in object.
+		StopAllCoroutines ();
 		// Sets alpha to zero at once so the fade starts from invisible. CrossFadeAlpha changes the
 		// CanvasRenderer alpha, not Graphic.color.
 		FadeAllGraphicTo (0f, 0f);
@@ -23,6 +25,7 @@ public class Fading : MonoBehaviour {
 
 	public void DelayedFadeIn(float delay){
 		this.gameObject.SetActive (true);
+		StopAllCoroutines ();
 		FadeAllGraphicTo (0f, 0f);
 		StartCoroutine(FadeInCoroutine(delay));
 	}

@@ -241,6 +241,11 @@ public class SceneObjectTests : Play {
 		Assert.True(panel.gameObject.activeSelf);
 		Host.Run(0.3f);
 		Assert.False(panel.gameObject.activeSelf);
+		panel.FadeOut();
+		Host.Run(0.1f);
+		panel.FadeIn();
+		Host.Run(0.5f);
+		Assert.True(panel.gameObject.activeSelf);
 		Mesh quad = Get<MeshFilter>("Quad").mesh;
 		Assert.Equal(new[] { -Vector3.up }, quad.normals);
 		Assert.Equal(new[] { 1, 0, 2 }, quad.triangles);
