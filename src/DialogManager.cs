@@ -126,9 +126,10 @@ public class DialogManager : MonoBehaviour
             ShowMyMessages();
         }
 
-        // Keeps the first numberOfDisplayedMessages children, which are the newest because
-        // CreateMessage puts each new line first. Older ones are destroyed.
-        RemoveGameObjectChildren(mes_holder, numberOfDisplayedMessages);
+        // Keeps the first numberOfDisplayedMessages - 1 children, which are the newest because
+        // CreateMessage puts each new line first, so with the new line numberOfDisplayedMessages
+        // show. Older ones are destroyed.
+        RemoveGameObjectChildren(mes_holder, numberOfDisplayedMessages - 1);
         // Fades the kept lines before the new one is added, so each older line loses opacity with
         // every new line: 1, then 0.5, then 0.25 at the default 0.5.
         DecreaseRemainingMessagesOpacity(mes_holder);

@@ -56,13 +56,13 @@ public class StoryTests : Play {
 	}
 
 	[Fact]
-	public void DialogueKeepsThreeOlderLinesEachFadingByHalf() {
+	public void DialogueShowsThreeLinesEachOlderFadingByHalf() {
 		Story((m, cast) => Host.Set(m, "startingBranches", new[] {
 			Scenes.MakeBranch(m, "Talk", Ending.Nothing, cast, Page(1, "1"), Page(1, "2"), Page(1, "3"), Page(1, "4"), Page(1, "5")) }));
 		Host.Run(8.1f);
 		Text[] lines = Host.Find("Messages").GetComponentsInChildren<Text>();
-		Assert.Equal(new[] { "5", "4", "3", "2" }, lines.Select(t => t.text.Substring(t.text.Length - 1)));
-		Assert.Equal(new[] { 1f, 0.5f, 0.25f, 0.125f }, lines.Select(t => t.color.a));
+		Assert.Equal(new[] { "5", "4", "3" }, lines.Select(t => t.text.Substring(t.text.Length - 1)));
+		Assert.Equal(new[] { 1f, 0.5f, 0.25f }, lines.Select(t => t.color.a));
 	}
 
 	[Fact]
