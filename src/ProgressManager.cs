@@ -171,10 +171,9 @@ public class ProgressManager : MonoBehaviour {
 		GameProgress gameProgress = new GameProgress();
 		if (File.Exists(filename)) {
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream file = File.Open(filename, FileMode.Open);
-
-			gameProgress = (GameProgress)bf.Deserialize(file);
-			file.Close();
+			using (FileStream file = File.Open(filename, FileMode.Open)) {
+				gameProgress = (GameProgress)bf.Deserialize(file);
+			}
 		}
 		else {
 			gameProgress = null;
