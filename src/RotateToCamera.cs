@@ -47,7 +47,7 @@ public class RotateToCamera : MonoBehaviour {
 			transform.RotateAround(transform.position, Vector3.up, 180f);
 		}
 		if (flipAroundXAxis) {
-			transform.RotateAround(transform.position, Vector3.forward, 180f);
+			transform.RotateAround(transform.position, Vector3.right, 180f);
 		}
 	}
 }

@@ -33,7 +33,9 @@ public class Toaster : MonoBehaviour {
     private IEnumerator LoadingProgressUpdater(string message, float updateInterval) {
         while(toast != null) {
             yield return new WaitForSeconds(updateInterval);
-            toast.GetComponentInChildren<Text>().text = message + GetLoadingProgress();
+            if (toast) {
+                toast.GetComponentInChildren<Text>().text = message + GetLoadingProgress();
+            }
         }
     }
 

@@ -18,9 +18,11 @@ public class TouchLook : MonoBehaviour {
     }
 
     private void AdjustSpeedToDpi() {
-        // Scales speed down on denser screens: at 200 dpi, 64 becomes 32.
-        xspeed = speed / (Screen.dpi / 100);
-        yspeed = speed / (Screen.dpi / 100);
+        // Scales speed down on denser screens: at 200 dpi, 64 becomes 32. An unknown density,
+        // reported as 0, leaves the speed as it is.
+        float density = Screen.dpi > 0 ? Screen.dpi / 100 : 1f;
+        xspeed = speed / density;
+        yspeed = speed / density;
     }
 
     private void Update() {
