@@ -11,7 +11,7 @@ public class MenuTests : Play {
 	const string PageTwo = "<color=#FF9933>Keeper: </color> The lamp went dark. Will you stay?";
 
 	[Fact]
-	public void Job09_MenuPausesSavesToASlotResumesLoadsAndRestarts() {
+	public void MenuPausesSavesToASlotResumesLoadsAndRestarts() {
 		Host.LoadScene("Story");
 		Host.Run(4.1f);
 		Click("Menu");
@@ -60,7 +60,7 @@ public class MenuTests : Play {
 	}
 
 	[Fact]
-	public void Job10_MenuPanelsSwitchAndEscapeQuits() {
+	public void MenuPanelsSwitchAndEscapeQuits() {
 		Host.LoadScene("Menu");
 		Host.Frame();
 		Assert.Equal(new[] { "New game", "Credits", "Exit" }, Labels());
@@ -91,7 +91,7 @@ public class MenuTests : Play {
 	}
 
 	[Fact]
-	public void Job11_SceneLoaderFadesInLoadsInTheBackgroundFadesOutAndWrapsToTheFirstScene() {
+	public void SceneLoaderFadesInLoadsInTheBackgroundFadesOutAndWrapsToTheFirstScene() {
 		Custom(() => {
 			Scenes.Ending();
 			Host.Set(Game.Instance.SceneLoader, "sceneDuration", 1f);

@@ -14,7 +14,7 @@ public class PlatformTests : Play {
 	}
 
 	[Fact]
-	public void Job12_PlatformTurnsOnItsCameraInputAndLookAndTheModeSelectorMovesOn() {
+	public void PlatformTurnsOnItsCameraInputAndLookAndTheModeSelectorMovesOn() {
 		OnPlatform(Platform.Standalone, () => Scenes.Make("Selector", null, typeof(InitialModeSelector)));
 		Assert.Equal(new[] { "StandardCamera" }, ActiveCameras());
 		Assert.True(EventSystem.current.enabled);
@@ -66,7 +66,7 @@ public class PlatformTests : Play {
 	}
 
 	[Fact]
-	public void Job18_LookingAtAButtonFillsItsBarThenClicksItOnce() {
+	public void LookingAtAButtonFillsItsBarThenClicksItOnce() {
 		int yes = 0, no = 0;
 		SelectionByLook look = null, other = null;
 		OnPlatform(Platform.Gear, () => {
@@ -91,7 +91,7 @@ public class PlatformTests : Play {
 	}
 
 	[Fact]
-	public void Job19_GazeTintsTheImageGrayAndBackToWhite() {
+	public void GazeTintsTheImageGrayAndBackToWhite() {
 		OnPlatform(Platform.CardboardVR, () => {
 			Scenes.Make("Highlighter", null, typeof(Highlighter));
 			Scenes.Make("Picture", null, typeof(Image));
@@ -106,7 +106,7 @@ public class PlatformTests : Play {
 	}
 
 	[Fact]
-	public void Job22_TriggerClicksTheGazedItemAndThrowsAndDecisionCollidersShrink() {
+	public void TriggerClicksTheGazedItemAndThrowsAndDecisionCollidersShrink() {
 		int clicks = 0;
 		OnPlatform(Platform.Vive, () => {
 			VRInteractiveItem item = Scenes.Make("Item", null, typeof(VRInteractiveItem)).GetComponent<VRInteractiveItem>();
@@ -142,7 +142,7 @@ public class PlatformTests : Play {
 	}
 
 	[Fact]
-	public void Job23_WebButtonOpensTheUrlWithAToastOnViveAndIsOffOnGear() {
+	public void WebButtonOpensTheUrlWithAToastOnViveAndIsOffOnGear() {
 		Host.HmdPresent = true;
 		OnPlatform(Platform.Standalone, () => Scenes.MakeButton(null, "Web", null, typeof(WebOpeningButton)));
 		Host.Frame();

@@ -9,7 +9,7 @@ using Xunit;
 public class SceneObjectTests : Play {
 
 	[Fact]
-	public void Job13_CameraMovesToOurCharacterAndFadesOnceIgnoringCallsMidFade() {
+	public void CameraMovesToOurCharacterAndFadesOnceIgnoringCallsMidFade() {
 		Host.LoadScene("Story");
 		Host.Run(1f);
 		CameraManager cameras = Game.Instance.CameraManager;
@@ -30,7 +30,7 @@ public class SceneObjectTests : Play {
 	}
 
 	[Fact]
-	public void Job14_ToastFadesInAndOutAndLoadingToastKeepsItsProgressCurrent() {
+	public void ToastFadesInAndOutAndLoadingToastKeepsItsProgressCurrent() {
 		Host.LoadScene("Story");
 		Host.Frame();
 		Game.Instance.Toaster.Show("Hello", 1f);
@@ -58,7 +58,7 @@ public class SceneObjectTests : Play {
 	}
 
 	[Fact]
-	public void Job15_RoomTexturesAndExternalTexturesAreApplied() {
+	public void RoomTexturesAndExternalTexturesAreApplied() {
 		Directory.CreateDirectory(Path.Combine(folder, "Textures"));
 		WritePng(folder, 2, 3);
 		Material fallback = new Material(Shader.Find("Standard")) { mainTexture = new Texture2D(4, 4) };
@@ -87,7 +87,7 @@ public class SceneObjectTests : Play {
 	}
 
 	[Fact]
-	public void Job16_GridPlacesInBlocksPresetsAndLabels() {
+	public void GridPlacesInBlocksPresetsAndLabels() {
 		Custom(() => {
 			Scenes.Ending();
 			GameObject floor = Scenes.Make("Floor", null, typeof(GridSystem));
@@ -131,7 +131,7 @@ public class SceneObjectTests : Play {
 	}
 
 	[Fact]
-	public void Job17_LookControlsTurnTheViewAndFaceTheCamera() {
+	public void LookControlsTurnTheViewAndFaceTheCamera() {
 		OnPlatform(PlatformSwitcher.Platform.Standalone, () => {
 			foreach (var part in new[] { ("Sign", typeof(LookAtCamera), 5f), ("Face", typeof(RotateToCamera), 5f), ("Smooth", typeof(SmoothLookAtCamera), -5f) }) {
 				Scenes.Make(part.Item1, null, part.Item2).transform.position = new Vector3(10f / 3f, 1.6f, part.Item3);
@@ -158,7 +158,7 @@ public class SceneObjectTests : Play {
 	}
 
 	[Fact]
-	public void Job20_SceneSpecialEventsShowHidePreloadPlayAndRestart() {
+	public void SceneSpecialEventsShowHidePreloadPlayAndRestart() {
 		AudioClip primary = AudioClip.Create("primary", 100, 1, 100, false);
 		Custom(() => {
 			Scenes.Ending();
@@ -205,7 +205,7 @@ public class SceneObjectTests : Play {
 	}
 
 	[Fact]
-	public void Job21_AudioPlayerFadesInAndPausesAfterHoldingAndFadingOut() {
+	public void AudioPlayerFadesInAndPausesAfterHoldingAndFadingOut() {
 		OnPlatform(PlatformSwitcher.Platform.Standalone, () => Scenes.Make("Music", null, typeof(AudioSource), typeof(AudioPlayer)));
 		AudioSource source = Get<AudioSource>("Music");
 		Get<AudioPlayer>("Music").Play();
@@ -223,7 +223,7 @@ public class SceneObjectTests : Play {
 	}
 
 	[Fact]
-	public void Job24_Utilities() {
+	public void FadingReversedNormalsVisibilityClearedAxesAndLogs() {
 		OnPlatform(PlatformSwitcher.Platform.Standalone, () => {
 			Scenes.Make("Panel", null, typeof(Image), typeof(Fading));
 			Mesh mesh = Scenes.Make("Quad", null, typeof(MeshFilter), typeof(ReverseNormals)).GetComponent<MeshFilter>().mesh;

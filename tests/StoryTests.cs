@@ -21,7 +21,7 @@ public class StoryTests : Play {
 	}
 
 	[Fact]
-	public void Job01_PagesShowLinesPlayVoicesChangePosesAndRunTheNextBranch() {
+	public void PagesShowLinesPlayVoicesChangePosesAndRunTheNextBranch() {
 		AudioClip voice = AudioClip.Create("hello", 44100, 1, 44100, false);
 		Sprite pose = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
 		Texture wall = new Texture2D(2, 2);
@@ -82,7 +82,7 @@ public class StoryTests : Play {
 	}
 
 	[Fact]
-	public void Job02_ClickedDecisionClearsTheButtonsAndRunsItsBranch() {
+	public void ClickedDecisionClearsTheButtonsAndRunsItsBranch() {
 		Host.LoadScene("Story");
 		Host.Run(6.2f);
 		Assert.Equal(new[] { "I will stay.", "I want to leave." }, Lines("DecisionButtons"));
@@ -93,7 +93,7 @@ public class StoryTests : Play {
 	}
 
 	[Fact]
-	public void Job03_AttributesAreSetBlockAPageAndChooseTheNextBranch() {
+	public void AttributesAreSetBlockAPageAndChooseTheNextBranch() {
 		Branch intro = null;
 		I1_SpecialEvents events = null;
 		Story((m, cast) => {
@@ -156,7 +156,7 @@ public class StoryTests : Play {
 	}
 
 	[Fact]
-	public void Job04_GazeStartsAWaitingPageOnceTheActiveBranchIsIdle() {
+	public void GazeStartsAWaitingPageOnceTheActiveBranchIsIdle() {
 		Branch talk = null, look = null;
 		Story((m, cast) => Host.Set(m, "startingBranches", new[] {
 			talk = Scenes.MakeBranch(m, "Talk", Ending.Nothing, cast, Page(1, "Listen first.")), look = Looking(m, cast, "Look") }));
@@ -190,7 +190,7 @@ public class StoryTests : Play {
 	}
 
 	[Fact]
-	public void Job05_SceneEndingLoadsTheNextSceneAndNothingEndingStops() {
+	public void SceneEndingLoadsTheNextSceneAndNothingEndingStops() {
 		Story((m, cast) => {
 			Branch leave = Scenes.MakeBranch(m, "Leave", Ending.Scene, cast, Page(1, "Goodbye."));
 			Host.Set(leave, "nextScene", Scenes.SceneField("Ending"));
@@ -206,7 +206,7 @@ public class StoryTests : Play {
 	}
 
 	[Fact]
-	public void Job06_FadingPageStartsTheNextPageInTheDark() {
+	public void FadingPageStartsTheNextPageInTheDark() {
 		Story((m, cast) => {
 			PageInfo first = Page(1, "Close your eyes.");
 			first.useFadingAfter = true;
@@ -224,7 +224,7 @@ public class StoryTests : Play {
 	}
 
 	[Fact]
-	public void Job07_ClickSkipsThePageAndMutesTheActors() {
+	public void ClickSkipsThePageAndMutesTheActors() {
 		Host.LoadScene("Story");
 		Host.Frame();
 		AudioSource voice = ActorIn(Get<Branch>("Intro"), "Keeper").GetComponent<AudioSource>();
@@ -251,7 +251,7 @@ public class StoryTests : Play {
 	}
 
 	[Fact]
-	public void Job08_ContinueResumesTheAutosaveAndTheEndingDeletesIt() {
+	public void ContinueResumesTheAutosaveAndTheEndingDeletesIt() {
 		Host.LoadScene("Story");
 		Host.Run(6.2f);
 		Game.Instance.AtributeManager.Insert("trust", 3);
