@@ -447,7 +447,7 @@ public class Branch: MonoBehaviour {
 	/// Update calls this again after the look or once the attribute is set, and then the page runs.
 	/// </summary>
 	void StartCurrentPage() {
-		if (((int)this.pages[currentPageIndex].starting == (int)PageStarting.Interaction || IsCurrentPageBlockedByAtribute()) && branchState != BranchState.WaitsForInteraction) {
+		if ((this.pages[currentPageIndex].starting == PageStarting.Interaction || IsCurrentPageBlockedByAtribute()) && branchState != BranchState.WaitsForInteraction) {
 			branchState = BranchState.WaitsForInteraction;
 		}
 		else {
@@ -691,7 +691,7 @@ public class Branch: MonoBehaviour {
 		foreach(var presentActor in presentActors) {
 
 			if (presentActor.actorPrefab != null) {
-				GameObject actorInstance = (GameObject) Instantiate(presentActor.actorPrefab);
+				GameObject actorInstance = Instantiate(presentActor.actorPrefab);
 
 				actorInstance.transform.SetParent(gameObject.transform);
 				gridSystem.PlaceAtPosition(actorInstance.transform, presentActor.position);

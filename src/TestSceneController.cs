@@ -58,7 +58,7 @@ public class TestSceneController : MonoBehaviour {
         // Place each label in grid, scaling its position by 67
         for (int x = -gridLengthHalf; x <= gridLengthHalf; x++) {
             for (int y = -gridHeightHalf; y <= gridHeightHalf; y++) {                
-                GameObject gridLabel = (GameObject)Instantiate(gridLabelPrefab, Vector3.zero, Quaternion.identity);
+                GameObject gridLabel = Instantiate(gridLabelPrefab, Vector3.zero, Quaternion.identity);
                 gridLabel.transform.parent = gridLabelsHolder.transform;
 
 
