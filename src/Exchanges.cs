@@ -33,7 +33,7 @@ public class PresentActor {
     /// This is the same as the default Vector3, so an actor with no set position stands at the
     /// origin.
     /// </summary>
-    public Vector3 position = new Vector3(0,0,0);
+    public Vector3 position = Vector3.zero;
 }
 
 [System.Serializable]

@@ -20,7 +20,7 @@ public class Highlighter : GvrReticle, IGvrGazePointer{
 	}
 	void IGvrGazePointer.OnGazeExit (Camera camera, GameObject targetObject) {
 		// Sets the image back to opaque white, not to its earlier colour.
-		ChangeColor(targetObject, new Color(1, 1, 1));
+		ChangeColor(targetObject, Color.white);
 		OnGazeExit (camera, targetObject);
 	}
 		

@@ -42,7 +42,7 @@ public class SelectionByLook : MonoBehaviour {
             ClearProgressBar();
             // Grows the bar from x scale 0 to 1 over selectionDuration seconds, then iTween calls
             // OnSelectionComplete on this object.
-            iTween.ScaleTo(progressBar, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", selectionDuration, "easetype", iTween.EaseType.easeInOutSine, "oncomplete", "OnSelectionComplete", "oncompletetarget", gameObject));
+            iTween.ScaleTo(progressBar, iTween.Hash("scale", Vector3.one, "time", selectionDuration, "easetype", iTween.EaseType.easeInOutSine, "oncomplete", "OnSelectionComplete", "oncompletetarget", gameObject));
         }
     }
 
